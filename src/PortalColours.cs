@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+static class PortalColours
+{
+    /// <summary>
+    /// Its Count sets how many colours a symbol button cycles through.
+    /// </summary>
+    public static List<Color> PortalColors = new List<Color>()
+    {
+        new Color(0, 255, 36,1),
+        new Color(255,0,0,1),
+        new Color(14,0,255,1),
+        new Color(0,0,0,0),
+    };
+}
