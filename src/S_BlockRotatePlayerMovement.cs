@@ -20,10 +20,10 @@ public class S_BlockRotatePlayerMovement : MonoBehaviour
     {
         objectToRotate = gameObject;
 
-        // rotateObject adds these offsets to the current angles. With a starting rotation of
-        // (0,0,0), the object turns +90 on y and then -90 back.
-        pointA = transform.localEulerAngles + new Vector3(0, 90, 0);
-        pointB = transform.localEulerAngles  + new Vector3(0, -90, 0);
+        // rotateObject adds these offsets to the current angles, so the object turns +90 on y and
+        // then -90 back.
+        pointA = new Vector3(0, 90, 0);
+        pointB = new Vector3(0, -90, 0);
     }
 
     public void Rotate()

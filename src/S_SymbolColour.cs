@@ -17,12 +17,6 @@ public class S_SymbolColour : MonoBehaviour
         AkSoundEngine.PostEvent("Play_ClickSoundOneShot", gameObject.transform.GetChild(0).gameObject);
         _materials = Button.GetComponent<Renderer>().materials;
 
-        // Slot 1 gets the material for the index before it advances. Mats needs an entry for every
-        // PortalColors index.
-        _materials[1] = Mats[color];
-
-        Button.GetComponent<Renderer>().materials = _materials;
-
         // With four PortalColors the index wraps from 3 back to 0.
         if (color == PortalColours.PortalColors.Count - 1)
         {
@@ -32,6 +26,12 @@ public class S_SymbolColour : MonoBehaviour
         {
             color++;
         }
+
+        // Slot 1 shows the material of the colour just reached. Mats needs an entry for every
+        // PortalColors index.
+        _materials[1] = Mats[color];
+
+        Button.GetComponent<Renderer>().materials = _materials;
 
         // done makes the manager's count rise once when correctColour is reached, and fall once on
         // the next press that leaves it.
