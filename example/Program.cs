@@ -165,9 +165,9 @@ public static class Scenes
             menu.AddComponent<S_EndGame>();
             return;
         }
-        var volume = Make("Post-process Volume", Vector3.zero).AddComponent<PostProcessVolume>().profile.AddSettings<ColorGrading>();
-        volume.saturation.value = -100;
-        volume.contrast.value = -49;
+        var grading = Make("Post-process Volume", Vector3.zero).AddComponent<PostProcessVolume>().profile.AddSettings<ColorGrading>();
+        grading.saturation.value = -100;
+        grading.contrast.value = -49;
         if (scene != Hub) Portal("PortalHub", new Vector3(-10, 0, -10), Hub);
         if (scene == Hub) BuildHub();
         if (scene == Maze) BuildMaze();
