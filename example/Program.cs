@@ -19,7 +19,7 @@ void Hub()
     Run(Step);
     Say($"{Scene()}: {Saved()}; portals open: {string.Join(", ", new[] { "Portal1", "Portal2", "Portal3", "Portal4" }.Where(p => GameObject.Find(p)))}");
 }
-float Saturation() => Find<PostProcessVolume>("Post-process Volume").profile.TryGetSettings(out ColorGrading c) ? c.saturation.value : 0;
+float Saturation() => Grading().saturation.value;
 
 SceneManager.LoadScene("Menu");
 Run(Step);
@@ -68,9 +68,8 @@ var manager = Find<S_PM_MovingBlock>("PuzzleManager");
 var plate = Find<Renderer>("Plate");
 void Push(Vector3 from, float yaw, float seconds)
 {
-    Walk(from, yaw);
-    Input.PressButton("Interact");
-    Run(seconds);
+    Interact(from, yaw);
+    Run(seconds - Step);
     Say($"push: BlockA at {blockA.position}, plates {manager.blocksActivated}/{manager.maxPressurePlates}, plate shows {plate.materials[0]}, {Saved()}, Light on: {manager.Light.activeSelf}");
 }
 Push(new Vector3(0, -1, -1.5f), 0, 1.5f);
@@ -90,9 +89,8 @@ var mirror = GameObject.Find("Mirror").transform;
 var finalNode = Find<S_Laser>("FinalNode");
 void Turn()
 {
-    Walk(new Vector3(-1.5f, -1, 5), 90);
-    Input.PressButton("Interact");
-    Run(3.5f);
+    Interact(new Vector3(-1.5f, -1, 5), 90);
+    Run(3.5f - Step);
     Say($"turn: mirror at {mirror.localEulerAngles.y:F0} degrees, its line ends at {mirror.GetChild(0).GetComponent<LineRenderer>().GetPosition(1)}, final node lit: {finalNode.beingHit}, {Saved()}, Light on: {Find<S_PM_Mirror>("MirrorPuzzleManager").Light.activeSelf}");
 }
 Turn();
@@ -112,16 +110,14 @@ Run(Step);
 var symbol = Find<S_SymbolColour>("SymbolButton");
 for (int press = 1; press <= 6; press++)
 {
-    Walk(new Vector3(0, -1, 0.5f));
-    Input.PressButton("Interact");
-    Run(Step);
+    Interact(new Vector3(0, -1, 0.5f));
     Say($"press {press}: colour {symbol.color} (correct {symbol.correctColour}), slot 1 shows {symbol.Button.GetComponent<Renderer>().materials[1]}, correct buttons {Find<S_PM_SymbolPuzzleManager>("SymbolPuzzleManager").correctColors}, {Saved()}");
 }
 Say("button sequence: " + string.Join(", ", Enumerable.Range(1, 3).Select(i => Find<ButtonPuzzle>($"CorrectButton{i}")).Select(b => $"{b.name} first/second/third {b.FirstCorrectButton}/{b.SecondCorrectButton}/{b.ThirdCorrectButton}")));
 Walk(new Vector3(-10, -1, -10));
 Hub();
 
-Find<PostProcessVolume>("Post-process Volume").profile.TryGetSettings(out ColorGrading grading);
+var grading = Grading();
 Say($"whitewash: Canvas open {GameObject.Find("Canvas") != null}, contrast {grading.contrast.value:F0}");
 Run(10);
 Say($"whitewash: contrast {grading.contrast.value:F0} after 10 s");
@@ -153,6 +149,20 @@ public static class Scenes
         player.position = to;
         player.localEulerAngles = new Vector3(0, yaw, 0);
         Run(Step);
+    }
+
+    /// <summary>The player walks there and presses "Interact"; that frame runs.</summary>
+    public static void Interact(Vector3 from, float yaw = 0)
+    {
+        Walk(from, yaw);
+        Input.PressButton("Interact");
+        Run(Step);
+    }
+
+    public static ColorGrading Grading()
+    {
+        Find<PostProcessVolume>("Post-process Volume").profile.TryGetSettings(out ColorGrading grading);
+        return grading;
     }
 
     public static void Build(string scene)

@@ -411,10 +411,13 @@ namespace UnityEngine
         {
             bool trigger = pair.a.isTrigger || pair.b.isTrigger;
             string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
-            foreach (var b in pair.a.gameObject.components.OfType<MonoBehaviour>().ToList())
-                Call(b, message, trigger ? pair.b : new Collision { collider = pair.b });
-            foreach (var b in pair.b.gameObject.components.OfType<MonoBehaviour>().ToList())
-                Call(b, message, trigger ? pair.a : new Collision { collider = pair.a });
+            void Tell(Collider to, Collider other)
+            {
+                foreach (var b in to.gameObject.components.OfType<MonoBehaviour>().ToList())
+                    Call(b, message, trigger ? other : new Collision { collider = other });
+            }
+            Tell(pair.a, pair.b);
+            Tell(pair.b, pair.a);
         }
 
         /// <summary>Messages are found by name, private ones too; an inactive object or a disabled script gets none.</summary>

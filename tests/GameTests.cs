@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static Scenes;
@@ -34,19 +33,6 @@ public class GameTests
     static void Load(string scene)
     {
         SceneManager.LoadScene(scene);
-        Run(Step);
-    }
-
-    static ColorGrading Grading()
-    {
-        Find<PostProcessVolume>("Post-process Volume").profile.TryGetSettings(out ColorGrading grading);
-        return grading;
-    }
-
-    static void Interact(Vector3 from, float yaw = 0)
-    {
-        Walk(from, yaw);
-        Input.PressButton("Interact");
         Run(Step);
     }
 
