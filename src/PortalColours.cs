@@ -8,9 +8,9 @@ static class PortalColours
     /// </summary>
     public static List<Color> PortalColors = new List<Color>()
     {
-        new Color(0, 255, 36,1),
-        new Color(255,0,0,1),
-        new Color(14,0,255,1),
+        new Color(0, 1, 36 / 255f,1),
+        new Color(1,0,0,1),
+        new Color(14 / 255f,0,1,1),
         new Color(0,0,0,0),
     };
 }

@@ -75,12 +75,12 @@ public class S_CameraMovement : MonoBehaviour
             distance = Mathf.Clamp(distance, distanceMin, distanceMax);
 
             RaycastHit hit;
-            if (Physics.Linecast(target.position, transform.position, out hit))
+            if (Physics.Linecast(target.position, toRotation * new Vector3(0.0f, 0.0f, -distance) + target.position, out hit))
             {
                 Debug.Log("hit");
-                // When geometry blocks the line from target to camera, distance shrinks by the hit
-                // distance. The next frame's clamp lifts it back to at least distanceMin.
-                distance -= hit.distance;
+                // When geometry blocks the line from target to where the camera goes, the camera
+                // stops at the hit. The next frame's clamp lifts it back to at least distanceMin.
+                distance = hit.distance;
             }
             Vector3 negDistance = new Vector3(0.0f, 0.0f, -distance);
             Vector3 position = toRotation * negDistance + target.position;

@@ -45,10 +45,14 @@ public class S_Laser : MonoBehaviour
                     lr.SetPosition(0, goTransform.position);
                     lr.SetPosition(1, hit.point);
 
-                    // A mirror hit lights that mirror's node. Hitting anything else darkens the
-                    // mirror lit before.
+                    // A mirror hit lights that mirror's node. Hitting anything else, or another
+                    // mirror, darkens the mirror lit before.
                     if (hit.collider.tag == "Mirror")
                     {
+                        if (P_Target != null && P_Target != hit.transform.gameObject)
+                        {
+                            P_Target.transform.GetChild(0).GetComponent<S_Laser>().notHitByRay();
+                        }
                         // Every object tagged Mirror must have an S_Laser on child index 0.
                         hit.transform.GetChild(0).GetComponent<S_Laser>().hitByRay();
                         P_Target = hit.transform.gameObject;
@@ -69,9 +73,9 @@ public class S_Laser : MonoBehaviour
             {
                 // Losing the beam hides this line and darkens the next node, which passes the
                 // darkness on along the chain on later frames.
+                lr.enabled = false;
                 if (P_Target != null)
                 {
-                    lr.enabled = false;
                     P_Target.transform.GetChild(0).GetComponent<S_Laser>().notHitByRay();
                     P_Target = null;
                 }

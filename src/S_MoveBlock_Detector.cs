@@ -46,9 +46,9 @@ public class S_MoveBlock_Detector : MonoBehaviour
 
      private void OnTriggerExit(Collider other)
     {
-        if(other.transform.tag == "MovingBlock")
+        if(other.transform.tag == "MovingBlock" && blockIsOnMe)
         {
-            // When a block leaves, the plate turns off and takes one from the count.
+            // When a counted block leaves, the plate turns off and takes one from the count.
             blockIsOnMe = false;
             Material[] forMatType;
             forMatType = forMat.GetComponent<Renderer>().materials;

@@ -27,6 +27,7 @@ public class S_PlayerMovement : MonoBehaviour
 
     private ColorGrading colorGrading;
     private bool lightBusy = false;
+    private bool enemyScared = false;
 
     public GameObject enemy;
 
@@ -124,6 +125,7 @@ public class S_PlayerMovement : MonoBehaviour
                 if (Vector3.Distance(gameObject.transform.position, enemy.transform.position)<15)
                 {
                     enemy.GetComponent<S_MazeAI>().toggleScared();
+                    enemyScared = true;
                     Debug.Log("lolll");
                 }
                 Debug.Log(Vector3.Distance(gameObject.transform.position, enemy.transform.position));
@@ -133,7 +135,7 @@ public class S_PlayerMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// Toggles the enemy's scared state a second time, after the hold.
+    /// Toggles the enemy's scared state back after the hold, if the pulse scared it.
     /// </summary>
     IEnumerator HideLight()
     {
@@ -141,9 +143,10 @@ public class S_PlayerMovement : MonoBehaviour
         hideLight = true;
         startTime = Time.time;
         journeyLength = 40;
-        if (enemy)
+        if (enemy && enemyScared)
         {
             enemy.GetComponent<S_MazeAI>().toggleScared();
+            enemyScared = false;
         }
 
     }

@@ -138,9 +138,10 @@ public class GameTests
     {
         Load(Hub);
         var camera = Find<S_CameraMovement>("Main Camera");
+        Run(Step);
         Assert.InRange(camera.distance, 0.1f, 1.9f);
         Input.SetAxis("Mouse X", 1);
-        Run(1);
+        Run(2);
         Assert.InRange(camera.transform.eulerAngles.y, 1, 90);
     }
 
@@ -194,12 +195,14 @@ public class GameTests
     {
         Load(Maze);
         var agent = Find<NavMeshAgent>("Enemy");
-        agent.transform.position = new Vector3(0, -1, 16);
+        agent.transform.position = new Vector3(0, -1, 40);
         Input.PressButton("Light");
         Run(Step);
         Input.PressButton("Light");
         Run(4);
         Assert.Equal(-80, Grading().saturation.value, 0.01f);
+        Assert.False(agent.isStopped);
+        Run(8);
         Assert.False(agent.isStopped);
     }
 
@@ -290,6 +293,11 @@ public class GameTests
         Assert.Equal(0, Find<S_PM_MovingBlock>("PuzzleManager").blocksActivated);
         Assert.Equal("false", Saved(2));
         Assert.False(LightOn);
+        var south = Find<S_MoveBlock_Collider>("BlockASouth");
+        south.BlockSize = 2;
+        south.MoveBlock();
+        Run(2.5f);
+        Assert.Equal(0, Find<S_PM_MovingBlock>("PuzzleManager").blocksActivated);
     }
 
     [Fact]
@@ -316,6 +324,10 @@ public class GameTests
         TurnMirror();
         Assert.False(Find<S_Laser>("FinalNode").beingHit);
         Assert.False(LightOn);
+        GameObject.Find("FinalTarget").transform.position = new Vector3(0, 0, 2.5f);
+        Run(2 * Step);
+        Assert.False(Find<S_Laser>("MirrorNode").beingHit);
+        Assert.False(Find<LineRenderer>("MirrorNode").enabled);
     }
 
     [Fact]
