@@ -15,7 +15,7 @@ public class S_BlockRotatePlayerMovement : MonoBehaviour
     bool iscounterclockwise = false;
     public bool rotating;
 
-    bool yes;
+    bool isTurned;
     void Start()
     {
         objectToRotate = gameObject;
@@ -31,9 +31,9 @@ public class S_BlockRotatePlayerMovement : MonoBehaviour
         objectToRotate = gameObject;
         if (!rotating)
         {
-            // yes flips after each finished turn, so successive presses swing the object back and
-            // forth.
-            if (!yes)
+            // isTurned flips after each finished turn, so successive presses swing the object back
+            // and forth.
+            if (!isTurned)
             {
                 AkSoundEngine.PostEvent("Play_MirrorTurn", gameObject);
                 StartCoroutine(rotateObject(objectToRotate, pointA, 3));
@@ -73,8 +73,8 @@ public class S_BlockRotatePlayerMovement : MonoBehaviour
         }
 
         rotating = false;
-        Debug.Log(yes);
-        yes = !yes;
+        Debug.Log(isTurned);
+        isTurned = !isTurned;
     }
 
 }

@@ -39,41 +39,41 @@ public class S_GameManager : MonoBehaviour
         GameObject.Find("Post-process Volume").GetComponent<PostProcessVolume>().profile.TryGetSettings(out colorGrading);
 
 
-        // temp counts completed levels 1 to 3. Portal4 only opens when all three are done.
-        int temp = 0;
+        // This counts completed levels 1 to 3. Portal4 only opens when all three are done.
+        int completedLevels = 0;
 
         if (PlayerPrefs.GetString(ppv.Level1Completed) == ppv._true)
         {
             //Portal for Level2
             Portal1.SetActive(true);
-            temp++;
+            completedLevels++;
         }
         if (PlayerPrefs.GetString(ppv.Level2Completed) == ppv._true)
         {
             //Portal for Level3
             Portal2.SetActive(true);
-            temp++;
+            completedLevels++;
         }
         if (PlayerPrefs.GetString(ppv.Level3Completed) == ppv._true)
         {
 
             //Portal for Level4
             Portal3.SetActive(true);
-            temp++;
+            completedLevels++;
 
         }
-        // Level 4 is counted after this check, so temp only reaches 4 once all four levels are
-        // complete.
-        if(temp ==3)
+        // Level 4 is counted after this check, so completedLevels only reaches 4 once all four
+        // levels are complete.
+        if(completedLevels ==3)
         {
             Portal4.SetActive(true);
         }
         //Play Whitewash
         if (PlayerPrefs.GetString(ppv.Level4Completed) == ppv._true)
         {
-            temp++;
+            completedLevels++;
         }
-        if(temp ==4)
+        if(completedLevels ==4)
         {
             startTime = Time.time;
             // 149 is the span from -49 to 100. At lightOnSpeed 5, contrast rises 5 per second and

@@ -6,7 +6,7 @@ public class S_PM_MovingBlock : MonoBehaviour
     public int maxPressurePlates = 5;
     public int blocksActivated = 0;
 
-    public bool bigTitties = false;
+    public bool isFinished = false;
 
     public GameObject Light;
 
@@ -26,15 +26,15 @@ public class S_PM_MovingBlock : MonoBehaviour
     {
         // The flag makes each transition fire once. It finishes when the count reaches
         // maxPressurePlates and unfinishes when it drops back below.
-        if (blocksActivated >= maxPressurePlates && !bigTitties)
+        if (blocksActivated >= maxPressurePlates && !isFinished)
         {
-            bigTitties = true;
+            isFinished = true;
             finished();
         }
 
-        if (blocksActivated < maxPressurePlates && bigTitties)
+        if (blocksActivated < maxPressurePlates && isFinished)
         {
-            bigTitties = false;
+            isFinished = false;
             unFinished();
         }
 

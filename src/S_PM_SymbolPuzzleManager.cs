@@ -6,7 +6,7 @@ public class S_PM_SymbolPuzzleManager : MonoBehaviour
     public int MaxCorrectColors = 3;
     public int correctColors = 0;
 
-    public bool bigTitties = false;
+    public bool isFinished = false;
 
     public GameObject Light;
 
@@ -22,15 +22,15 @@ public class S_PM_SymbolPuzzleManager : MonoBehaviour
     {
         // This is the same once-per-transition check, with 3 correct buttons by default. Dropping
         // below saves nothing and leaves the light on.
-        if (correctColors >= MaxCorrectColors && !bigTitties)
+        if (correctColors >= MaxCorrectColors && !isFinished)
         {
-            bigTitties = true;
+            isFinished = true;
             finished();
         }
 
-        if (correctColors < MaxCorrectColors && bigTitties)
+        if (correctColors < MaxCorrectColors && isFinished)
         {
-            bigTitties = false;
+            isFinished = false;
             unFinished();
         }
 

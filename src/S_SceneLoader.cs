@@ -7,7 +7,7 @@ public class S_SceneLoader : MonoBehaviour
     public bool isSpecial = false;
     public string SceneName;
 
-    bool dothing = false;
+    bool allLevelsCompleted = false;
 
     // Start is called before the first frame update
     void Start()
@@ -32,7 +32,7 @@ public class S_SceneLoader : MonoBehaviour
 
         if(completedLevels == 3)
         {
-            dothing = true;
+            allLevelsCompleted = true;
         }
     }
 
@@ -47,7 +47,7 @@ public class S_SceneLoader : MonoBehaviour
                 SceneManager.LoadScene(SceneName);
             }
         }
-        else if(isSpecial && dothing)
+        else if(isSpecial && allLevelsCompleted)
         {
             if (collision.gameObject.tag == "Player")
             {
