@@ -66,8 +66,6 @@ public class S_CameraMovement : MonoBehaviour
             // Pitch stays between yMinLimit and yMaxLimit, which are 20 and 42 degrees by default.
             rotationXAxis = ClampAngle(rotationXAxis, yMinLimit, yMaxLimit);
 
-            Quaternion fromRotation = Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, 0);
-
             Quaternion toRotation = Quaternion.Euler(rotationXAxis, rotationYAxis, 0);
 
             // This clamp runs before the occlusion check. With the defaults, the starting distance

@@ -94,9 +94,7 @@ public class S_GameManager : MonoBehaviour
             float distCovered = (Time.time - startTime) * lightOnSpeed;
             float fractionOfJourney = distCovered / journeyLength;
             // Lerp clamps, so contrast holds at 100 once the fade finishes.
-            float exposure = Mathf.Lerp(-49f, 100f, fractionOfJourney);
-
-            colorGrading.contrast.value = exposure;
+            colorGrading.contrast.value = Mathf.Lerp(-49f, 100f, fractionOfJourney);
         }
     }
 }

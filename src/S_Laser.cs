@@ -29,7 +29,6 @@ public class S_Laser : MonoBehaviour
         if (!finalNode)
         {
             lr.positionCount = 2;
-            Ray ray = new Ray(goTransform.position, goTransform.forward);
 
 
             if (beingHit)

@@ -83,8 +83,7 @@ public class S_PlayerMovement : MonoBehaviour
             // seconds.
             float distanceCovered = (Time.time - startTime) * lightOnSpeed;
             float fracJourney = distanceCovered / journeyLength;
-            float clone = Mathf.Lerp(-100, -60, fracJourney);
-            colorGrading.saturation.value = clone;
+            colorGrading.saturation.value = Mathf.Lerp(-100, -60, fracJourney);
             if (fracJourney >= 1)
             {
                 showLight = false;
@@ -98,8 +97,7 @@ public class S_PlayerMovement : MonoBehaviour
             // With lightOffSpeed 10, the fade back to -100 takes 4 seconds.
             float distanceCovered = (Time.time - startTime) * lightOffSpeed;
             float fracJourney = distanceCovered / journeyLength;
-            float clone = Mathf.Lerp(-60, -100, fracJourney);
-            colorGrading.saturation.value = clone;
+            colorGrading.saturation.value = Mathf.Lerp(-60, -100, fracJourney);
             if(fracJourney >= 1)
             {
                 hideLight = false;

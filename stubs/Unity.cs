@@ -74,12 +74,6 @@ namespace UnityEngine
 
     public struct LayerMask { public int value; }
 
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-    }
-
     public class Object
     {
         public virtual string name { get; set; }
