@@ -37,7 +37,7 @@ public class S_Laser : MonoBehaviour
 
                 // The beam reaches at most 25 units. If nothing is hit, the line keeps its
                 // previous positions.
-                if (Physics.Raycast(transform.position, transform.forward, out RaycastHit hit, 25))
+                if (Physics.Raycast(transform.position, transform.forward, out RaycastHit hit, maxlength))
                 {
                     lr.enabled = true;
 
@@ -94,7 +94,7 @@ public class S_Laser : MonoBehaviour
                 GameObject.Find("MirrorPuzzleManager").GetComponent<S_PM_Mirror>().hasCompleted = false;
             }
         }
-        Debug.DrawRay(transform.position, transform.TransformDirection(Vector3.forward) * 25, Color.red);
+        Debug.DrawRay(transform.position, transform.TransformDirection(Vector3.forward) * maxlength, Color.red);
     }
     public void hitByRay()
     {
