@@ -52,7 +52,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job1_StartButtonLoadsTheHub()
+    public void StartButtonLoadsTheHub()
     {
         Load("Menu");
         Find<S_Buttons>("Menu").loadHub();
@@ -60,7 +60,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job2_BackToTheMenuWipesProgress()
+    public void BackToTheMenuWipesProgress()
     {
         Save(1, 2, 3, 4);
         Load(Hub);
@@ -70,7 +70,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job3_QuitButtonsQuit()
+    public void QuitButtonsQuit()
     {
         int quits = 0;
         Action count = () => quits++;
@@ -83,7 +83,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job4_HubOpensPortalsThenFadesToWhite()
+    public void HubOpensPortalsThenFadesToWhite()
     {
         Save(1, 2, 3);
         Load(Hub);
@@ -110,7 +110,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job5_PlayerTouchingAPortalLoadsItsScene()
+    public void PlayerTouchingAPortalLoadsItsScene()
     {
         Load(Hub);
         Walk(new Vector3(0, -1, 4.5f));
@@ -134,7 +134,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job6_CameraIsPulledInAndSwingsWithTheMouse()
+    public void CameraIsPulledInAndSwingsWithTheMouse()
     {
         Load(Hub);
         var camera = Find<S_CameraMovement>("Main Camera");
@@ -155,7 +155,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job7_InteractReachesOnlyWhatIsAheadWithinDistanceHit()
+    public void InteractReachesOnlyWhatIsAheadWithinDistanceHit()
     {
         Load(Symbols);
         var button = Find<S_SymbolColour>("SymbolButton");
@@ -167,7 +167,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job8_LightPulseRisesHoldsFadesAndScaresTheEnemy()
+    public void LightPulseRisesHoldsFadesAndScaresTheEnemy()
     {
         Load(Maze);
         var agent = Find<NavMeshAgent>("Enemy");
@@ -207,7 +207,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job9_EnemyChasesCatchingReloadsTheGoalSaves()
+    public void EnemyChasesCatchingReloadsTheGoalSaves()
     {
         Load(Maze);
         var enemy = GameObject.Find("Enemy").transform;
@@ -226,7 +226,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job10_PushedSideSlidesItsBlockOneSizeOverOneSecond()
+    public void PushedSideSlidesItsBlockOneSizeOverOneSecond()
     {
         Load(Blocks);
         var block = GameObject.Find("BlockA").transform;
@@ -266,7 +266,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job11_PlateCountsARestingBlockAndTheManagerSaves()
+    public void PlateCountsARestingBlockAndTheManagerSaves()
     {
         Load(Blocks);
         Interact(new Vector3(1.5f, -1, 0), -90);
@@ -301,7 +301,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job12_TurnedMirrorCarriesTheLaserToTheFinalNode()
+    public void TurnedMirrorCarriesTheLaserToTheFinalNode()
     {
         Load(Mirrors);
         var mirror = GameObject.Find("Mirror").transform;
@@ -344,7 +344,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job13_SymbolButtonReachesItsCorrectColour()
+    public void SymbolButtonReachesItsCorrectColour()
     {
         Load(Symbols);
         var button = Find<S_SymbolColour>("SymbolButton");
@@ -376,7 +376,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job14_ButtonsTakeTheirRolesFromTheirNames()
+    public void ButtonsTakeTheirRolesFromTheirNames()
     {
         Load(Symbols);
         Run(Step);
